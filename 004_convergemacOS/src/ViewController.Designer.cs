@@ -1,0 +1,11 @@
+using Foundation;
+
+namespace converge.macOS
+{
+	partial class ViewController
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}
