@@ -176,6 +176,7 @@ namespace Converge
             this.Text = "Cidades";
             this.TopMost = true;
             this.Load += new System.EventHandler(this.Cidades_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Cidades_FormClosed);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -120,10 +120,10 @@ public class local_data_instance : local_data {
          };
       List<movie> movies = new List<movie>();
       // Ordering by queue.id keeps the playlist in the order movies were queued.
-      query("SELECT movies.* FROM movies, queue WHERE movies.id = queue.movie_id ORDER BY queue.id ASC", fields, parameters, delegate (SqliteDataReader result) {
+      query("SELECT movies.id, movies.filename, movies.filepath, movies.created, movies.favorite, movies.checked FROM movies, queue WHERE movies.id = queue.movie_id ORDER BY queue.id ASC", fields, parameters, delegate (SqliteDataReader result) {
          while (result.Read()) {
-            // The column indexes assume movies.* returns id, filename, filepath, created, favorite
-            // and checked in that order. Only id is read as an integer.
+            // The columns are named in the order of the fields above. Only id is read as an
+            // integer.
             movie movie = new movie {
                id = result.GetInt32(0).ToString(),
                filename = result.GetString(1),
