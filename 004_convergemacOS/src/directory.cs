@@ -6,6 +6,8 @@ using Foundation;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.MacOS;
 
+[assembly: Dependency(typeof(converge.macOS.directory))]
+
 namespace converge.macOS
 {
     public class directory : directory_interface
