@@ -53,7 +53,6 @@ namespace Pchp.Core
 
         public bool MoveNext() => items.MoveNext();
         public PhpValue CurrentValue => items.Current.Value;
-        public PhpValue CurrentKey => items.Current.Key.IsInteger ? (PhpValue)items.Current.Key.Integer : items.Current.Key.String;
         public void Dispose() => items.Dispose();
     }
 
@@ -91,7 +90,6 @@ namespace Pchp.Core
         static readonly Dictionary<string, PhpValue> constants = new Dictionary<string, PhpValue>
         {
             { "PASSWORD_DEFAULT", "2y" },
-            { "PASSWORD_BCRYPT", "2y" },
         };
 
         /// <summary>Reads a constant by its namespaced name, else by its global name.</summary>

@@ -181,7 +181,6 @@ namespace Pchp.Core
         public static implicit operator PhpString(string value) => new PhpString(value);
 
         public override string ToString() => value;
-        public string ToString(Context ctx) => value;
     }
 
     /// <summary>A PHP number: a long, or a double once a long would overflow.</summary>

@@ -177,12 +177,10 @@ namespace AppKit
         public NSWindow(CGRect contentRect, NSWindowStyle style, NSBackingStore backing, bool deferCreation)
         {
             Frame = contentRect;
-            StyleMask = style;
             ContentView = new NSView { Frame = new CGRect(0, 0, contentRect.Width, contentRect.Height) };
         }
 
         public string Title { get; set; }
-        public NSWindowStyle StyleMask { get; set; }
         public NSWindowTitleVisibility TitleVisibility { get; set; }
         public bool TitlebarAppearsTransparent { get; set; }
         public NSView ContentView { get; set; }

@@ -38,7 +38,7 @@ namespace Xamarin.Forms.Platform.MacOS
         protected void LoadApplication(Application application)
         {
             var page = application.MainPage;
-            MainWindow.ContentView.AddSubview(new FormsNSView(page));
+            MainWindow.ContentView.AddSubview(new FormsNSView());
             NSApplication.LineHandler = line => PageInput.Receive(page, line);
             foreach (var web in page.Descendants().OfType<WebView>())
             {
@@ -49,12 +49,8 @@ namespace Xamarin.Forms.Platform.MacOS
         }
     }
 
-    public class FormsNSView : NSView
-    {
-        public FormsNSView(Page page) { Page = page; }
-
-        public Page Page { get; }
-    }
+    /// <summary>The view that holds the app's page.</summary>
+    public class FormsNSView : NSView { }
 
     /// <summary>A line of input: "tap NAME" taps the view of that x:Name; a JSON array is what the page's next app.get_messages() returns.</summary>
     static class PageInput

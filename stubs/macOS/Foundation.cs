@@ -49,9 +49,7 @@ namespace Foundation
     public class NSObject
     {
         public NSObject() { }
-        public NSObject(IntPtr handle) { Handle = handle; }
-
-        public IntPtr Handle { get; }
+        public NSObject(IntPtr handle) { }
     }
 
     public class NSNotification : NSObject { }
@@ -113,7 +111,7 @@ namespace Foundation
         public bool StartAccessingSecurityScopedResource() => true;
     }
 
-    /// <summary>Archives a URL, data or string to a file, and reads it back.</summary>
+    /// <summary>Archives a URL or data to a file, and reads it back.</summary>
     public static class NSKeyedArchiver
     {
         public static bool ArchiveRootObjectToFile(NSObject root, string file)
@@ -123,7 +121,6 @@ namespace Foundation
             {
                 case NSUrl url: content = "NSUrl\n" + url.AbsoluteString; break;
                 case NSData data: content = "NSData\n" + Convert.ToBase64String(data.Bytes); break;
-                case NSString s: content = "NSString\n" + s; break;
                 default: return false;
             }
             File.WriteAllText(file, content);
@@ -140,7 +137,6 @@ namespace Foundation
             {
                 case "NSUrl": return new NSUrl(parts[1]);
                 case "NSData": return new NSData(Convert.FromBase64String(parts[1]));
-                case "NSString": return new NSString(parts[1]);
                 default: return null;
             }
         }
