@@ -122,23 +122,29 @@ namespace noob_base_sharp
         }
 
         /// <summary>
-        /// Inserts a row and returns its id.
+        /// The columns' values as parameters @p0, @p1, ... in the columns' order.
         /// </summary>
-        public String insert(Dictionary<String, object> values, string table)
+        private static Dictionary<String, object> numbered(List<String> columns, Dictionary<String, object> values)
         {
-            var columns = values.Keys.ToList();
             var parameters = new Dictionary<String, object>();
             for (int i = 0; i < columns.Count; i++)
             {
                 parameters.Add("p" + i, values[columns[i]]);
             }
+            return parameters;
+        }
+
+        /// <summary>
+        /// Inserts a row and returns its id.
+        /// </summary>
+        public String insert(Dictionary<String, object> values, string table)
+        {
+            var columns = values.Keys.ToList();
+            var parameters = numbered(columns, values);
             string sql = columns.Count == 0
                 ? "INSERT INTO " + quote(table) + " DEFAULT VALUES"
                 : "INSERT INTO " + quote(table) + " (" + string.Join(", ", columns.Select(quote)) + ") VALUES (" + string.Join(", ", parameters.Keys.Select(name => "@" + name)) + ")";
-            using (var command = this.command(sql, parameters))
-            {
-                command.ExecuteNonQuery();
-            }
+            execute(sql, parameters);
             using (var command = this.command("SELECT last_insert_rowid()", null))
             {
                 return Convert.ToString(command.ExecuteScalar());
@@ -168,7 +174,7 @@ namespace noob_base_sharp
             if (values.Count > 0)
             {
                 var names = values.Keys.ToList();
-                var parameters = names.Select((name, i) => new { key = "p" + i, value = values[name] }).ToDictionary(p => p.key, p => p.value);
+                var parameters = numbered(names, values);
                 parameters["id"] = id;
                 execute("UPDATE " + quote(table) + " SET " + string.Join(", ", names.Select((name, i) => quote(name) + " = @p" + i)) + " WHERE id = @id", parameters);
             }
