@@ -173,10 +173,8 @@ namespace Pchp.Core
         public static object ToClr(PhpValue value, Type type, Context ctx)
         {
             if (type == typeof(PhpValue)) return value;
-            if (type == typeof(PhpAlias)) return (PhpAlias)value;
             if (type == typeof(PhpString)) return new PhpString(value.ToString());
             if (type == typeof(PhpArray)) return value.Array;
-            if (type == typeof(Context)) return ctx;
             if (type == typeof(string)) return value.IsNull ? null : value.ToString();
             if (type == typeof(bool)) return value.ToBoolean();
             if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) return System.Convert.ChangeType(value.ToDouble(), type);
@@ -184,7 +182,6 @@ namespace Pchp.Core
             var obj = value.Object;
             if (obj == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsInstanceOfType(obj)) return obj;
-            if (type == typeof(object)) return obj;
             throw new InvalidCastException("Cannot convert " + obj.GetType().Name + " to " + type.Name);
         }
 
