@@ -7,6 +7,7 @@ using System.Threading;
 using construct;
 using Newtonsoft.Json.Linq;
 using noob_base_sharp;
+using Pchp.Core;
 using Xunit;
 
 namespace Converge.Tests
@@ -191,6 +192,13 @@ namespace Converge.Tests
         }
 
         [Fact]
+        public void A_statement_made_with_values_and_a_table_generates_for_that_table()
+        {
+            var made = new statement(new PhpArray { { "filepath", "/a.mkv" } }, PhpValue.Null, "movies");
+            Assert.Equal("movies", made.GetOutput().Array["table"].ToString());
+        }
+
+        [Fact]
         public void Play_movie_opens_the_file_from_the_preferred_location_and_logs_it()
         {
             string movies = Path.Combine(folder, "movies");
@@ -198,7 +206,7 @@ namespace Converge.Tests
             Directory.CreateDirectory(movies);
             File.WriteAllText(Path.Combine(movies, "film.sh"), "#!/bin/sh\ntouch '" + marker + "'\n");
             Process.Start("chmod", "+x " + Path.Combine(movies, "film.sh")).WaitForExit();
-            Send("preferences", new { tv_shows_location = movies, movies_location = movies });
+            Send("preferences", new { tv_shows_location = Path.Combine(folder, "shows"), movies_location = movies });
             long id = AddMovie("/film.sh");
 
             Send("play_movie", new { id });

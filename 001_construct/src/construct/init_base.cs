@@ -152,7 +152,7 @@ namespace construct
             var movie = sql.get_row("SELECT * FROM movies WHERE id = " + Operators.GetItemValue(v, "id", false).ToLong(), 1L);
 
             var pref_location = this.get_preferences();
-            Process.Start(Operators.GetItemValue(pref_location, "tv_shows_location", false).ToString(context) + Operators.GetItemValue(movie, "filepath", false).ToString(context));
+            Process.Start(Operators.GetItemValue(pref_location, "movies_location", false).ToString(context) + Operators.GetItemValue(movie, "filepath", false).ToString(context));
 
             v = (PhpValue)new PhpArray(1)
             {

@@ -77,8 +77,7 @@ namespace construct
             // called.
             if (!Comparison.CeqNull(values))
             {
-                // Note the argument order: type lands in the table parameter and table in type.
-                generate(PhpValue.EnsureAlias(ref values), type, table, false, false);
+                generate(PhpValue.EnsureAlias(ref values), table, type, false, false);
             }
             return PhpValue.Null;
         }
