@@ -45,7 +45,7 @@ namespace converge.macOS
             if (path != null && path.Trim().Length > 0)
             {
 
-                var url = new NSUrl(path);
+                var url = NSUrl.FromFilename(path);
                 if (path != null && url != null)
                     open_panel.DirectoryUrl = url;
             }
@@ -78,8 +78,12 @@ namespace converge.macOS
             // The bookmark is security-scoped so the folder can be reopened after relaunch; the
             // base URL is the filesystem root.
             var data = url.CreateBookmarkData(NSUrlBookmarkCreationOptions.WithSecurityScope,e,baseURL,out error);
+            if (data == null)
+                throw new NSErrorException(error);
             bool success = url.StartAccessingSecurityScopedResource();
 
+            // Only the folder bookmarked last stays open.
+            this.url?.StopAccessingSecurityScopedResource();
             this.url = url;
             this.data = data;
         }
@@ -100,7 +104,12 @@ namespace converge.macOS
             var d = NSKeyedUnarchiver.UnarchiveFile(path + "_data") as NSData;
             var e = new NSError();
             var o = new bool();
-            var resolvedUrl2 = new NSUrl(d, NSUrlBookmarkResolutionOptions.WithSecurityScope, resolvedUrl, out o, out e);
+            // Resolved against the same base URL that bookmark_folder made it with.
+            var resolvedUrl2 = new NSUrl(d, NSUrlBookmarkResolutionOptions.WithSecurityScope, new NSUrl("file:///"), out o, out e);
+            resolvedUrl2.StartAccessingSecurityScopedResource();
+            this.url?.StopAccessingSecurityScopedResource();
+            this.url = resolvedUrl2;
+            this.data = d;
             
 
         }

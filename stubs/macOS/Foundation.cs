@@ -58,6 +58,11 @@ namespace Foundation
 
     public class NSError : NSObject { }
 
+    public class NSErrorException : Exception
+    {
+        public NSErrorException(NSError error) { }
+    }
+
     public class NSString : NSObject
     {
         readonly string value;
@@ -89,6 +94,9 @@ namespace Foundation
     {
         public NSUrl(string urlString) { AbsoluteString = urlString; }
 
+        /// <summary>The file URL of a path.</summary>
+        public static NSUrl FromFilename(string path) => new NSUrl(new Uri(Path.GetFullPath(path)).AbsoluteUri);
+
         /// <summary>Resolves bookmark data made by CreateBookmarkData back to its URL.</summary>
         public NSUrl(NSData bookmarkData, NSUrlBookmarkResolutionOptions options, NSUrl relativeUrl, out bool isStale, out NSError error)
         {
@@ -109,6 +117,8 @@ namespace Foundation
         }
 
         public bool StartAccessingSecurityScopedResource() => true;
+
+        public void StopAccessingSecurityScopedResource() { }
     }
 
     /// <summary>Archives a URL or data to a file, and reads it back.</summary>

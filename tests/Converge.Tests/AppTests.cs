@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using converge;
 using converge.macOS;
 using Newtonsoft.Json;
@@ -148,17 +149,28 @@ namespace Converge.Tests
         public void Generate_playlist_queue_writes_the_days_playlist_with_full_paths()
         {
             Run(show_settings, "tap source_location", movies, "tap save_and_exit", "tap yes_button");
-            RunProcess("[{\"action\":\"add_to_queue\",\"movie_id\":2,\"message_counter\":3},{\"action\":\"add_to_queue\",\"movie_id\":1,\"message_counter\":4}]",
-                "[{\"action\":\"generate_playlist_queue\",\"message_counter\":5}]");
+            // A stored path may start with a separator; it stays under the movies location.
+            RunProcess("[{\"action\":\"_movie\",\"path\":\"/Ran 1985.avi\",\"message_counter\":2},{\"action\":\"add_to_queue\",\"movie_id\":2,\"message_counter\":3},{\"action\":\"add_to_queue\",\"movie_id\":1,\"message_counter\":4},{\"action\":\"add_to_queue\",\"movie_id\":3,\"message_counter\":5}]",
+                "[{\"action\":\"generate_playlist_queue\",\"message_counter\":6}]");
             string playlist = Path.Combine(folder, "Movies", "Noob Cinema", "NoobCinema-playlist-" + DateTime.Now.ToString("yyyy-MM-dd") + ".m3u");
-            Assert.Equal("#EXTINF:1448,0\n" + movies + "/Drama/Heat.mp4\n#EXTINF:1448,0\n" + movies + "/Alien 1979.mkv\n", File.ReadAllText(playlist));
+            Assert.Equal("#EXTINF:1448,0\n" + movies + "/Drama/Heat.mp4\n#EXTINF:1448,0\n" + movies + "/Alien 1979.mkv\n#EXTINF:1448,0\n" + movies + "/Ran 1985.avi\n", File.ReadAllText(playlist));
         }
 
         [Fact]
-        public void Reload_button_reloads_the_page()
+        public void Reload_button_reloads_the_page_and_one_loop_goes_on_polling()
         {
             string output = Run("tap reload_button");
             Assert.Equal(2, output.Split('\n').Count(line => line == "page loaded"));
+
+            // Each loop asks the page once and then waits for an answer that never comes.
+            var web = new MainPage().FindByName<WebView>("web");
+            int polls = 0;
+            ((IWebViewController)web).EvaluateJavaScriptRequested += script => { polls++; return new TaskCompletionSource<string>().Task; };
+            for (int loads = 0; loads < 2; loads++)
+            {
+                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, "", WebNavigationResult.Success));
+            }
+            Assert.Equal(1, polls);
         }
     }
 }

@@ -28,6 +28,7 @@ namespace converge{
         private construct.init_base init_base;
         private files_i files;
         private bool stop = false;
+        private bool polling = false;
         public MainPage()
         {
             InitializeComponent ();
@@ -50,11 +51,15 @@ namespace converge{
             local_data.get_preferences();
             var source = new HtmlWebViewSource();
             source.Html = File.ReadAllText("movies_output.html");
-            // Polling starts only after the page has loaded, since app.get_messages exists only in
-            // the page.
+            // Polling starts only after the page has first loaded, since app.get_messages exists
+            // only in the page; a reload keeps the one loop.
             web.Navigated += (s, e) =>
             {
-                poll();
+                if (!polling)
+                {
+                    polling = true;
+                    poll();
+                }
             };
             web.Source = source;
             easings = new CubicBezierEasings.easings();
@@ -73,13 +78,13 @@ namespace converge{
                 Directory.CreateDirectory(folder_path);
                 folder_path = Path.Combine(folder_path, playlist_file_name);
                 // s must be a JSON array of paths relative to the movies location; each entry is
-                // joined back onto that location.
+                // joined back onto that location, with any separator that it starts with dropped.
                 var playlist_files = JsonConvert.DeserializeObject<List<string>>(s);
                 string playlist_content = "";
                 foreach(var file in playlist_files)
                 {
                     playlist_content += "#EXTINF:1448,0\n";
-                    playlist_content += Path.Combine(local_data.movies_location, file)+"\n";
+                    playlist_content += Path.Combine(local_data.movies_location, file.TrimStart(Path.DirectorySeparatorChar))+"\n";
                 }
                 // Appends rather than overwrites, so a second playlist on the same day adds its
                 // entries after the first one's.

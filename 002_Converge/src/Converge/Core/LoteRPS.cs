@@ -400,7 +400,7 @@ namespace Converge.Core
             {
                 // Only the first 991 line is read, because of the break below. Any later header
                 // lines are ignored.
-                if (linha[i].Substring(0, 3) == "991")
+                if (linha[i].StartsWith("991"))
                 {
                     try
                     {
@@ -408,18 +408,18 @@ namespace Converge.Core
                         NumeroLote = cabecalho[1].Trim();
                         CpfCnpjLote = cabecalho[2].Trim();
                         InscricaoMunicipalLote = cabecalho[3].Trim();
-                        // The declared count is capped at 200. Any parse failure here, including
-                        // going over the cap, is reported as the generic header-reading error.
+                        // Any parse failure here is reported as the generic header-reading error;
+                        // the declared count is capped at 200 with its own message.
                         QuantidadeRps = int.Parse(cabecalho[4]);
-                        if (QuantidadeRps > 200)
-                        {
-                            throw new Exception("Número de notas excedido, máximo permitido é 200.");
-                        }
                         temCabecalho = true;
                     }
                     catch (Exception)
                     {
                         throw new Exception("Erro na leitura do Cabeçalho.");
+                    }
+                    if (QuantidadeRps > 200)
+                    {
+                        throw new Exception("Número de notas excedido, máximo permitido é 200.");
                     }
                     break;
                 }

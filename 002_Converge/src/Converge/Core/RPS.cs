@@ -118,22 +118,21 @@ namespace Converge.Core
                     SerieRpsSubstituido = registroRps[7].Trim();
                     TipoRpsSubstituido = registroRps[8].Trim();
                     Competencia = DateTime.ParseExact(registroRps[9].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
-                    // Money fields only swap the comma for a dot, so "1.234,56" becomes
-                    // "1.234.56", which ValidaDecimal may reject or misread depending on the
-                    // current culture.
-                    ValorServico = registroRps[10].Trim().Replace(',', '.');
-                    ValorDeducoes = registroRps[11].Trim().Replace(',', '.');
-                    ValorPis = registroRps[12].Trim().Replace(',', '.');
-                    ValorCofins = registroRps[13].Trim().Replace(',', '.');
-                    ValorInss = registroRps[14].Trim().Replace(',', '.');
-                    ValorIr = registroRps[15].Trim().Replace(',', '.');
-                    ValorCsll = registroRps[16].Trim().Replace(',', '.');
-                    OutrasRetencoes = registroRps[17].Trim().Replace(',', '.');
-                    ValTotTributos = registroRps[18].Trim().Replace(',', '.');
-                    ValorIss = registroRps[19].Trim().Replace(',', '.');
-                    Aliquota = registroRps[20].Trim().Replace(',', '.');
-                    DescontoIncondicionado = registroRps[21].Trim().Replace(',', '.');
-                    DescontoCondicionado = registroRps[22].Trim().Replace(',', '.');
+                    // Money fields drop the thousands dots and swap the decimal comma for a dot, so
+                    // "1.234,56" becomes "1234.56".
+                    ValorServico = registroRps[10].Trim().Replace(".", "").Replace(',', '.');
+                    ValorDeducoes = registroRps[11].Trim().Replace(".", "").Replace(',', '.');
+                    ValorPis = registroRps[12].Trim().Replace(".", "").Replace(',', '.');
+                    ValorCofins = registroRps[13].Trim().Replace(".", "").Replace(',', '.');
+                    ValorInss = registroRps[14].Trim().Replace(".", "").Replace(',', '.');
+                    ValorIr = registroRps[15].Trim().Replace(".", "").Replace(',', '.');
+                    ValorCsll = registroRps[16].Trim().Replace(".", "").Replace(',', '.');
+                    OutrasRetencoes = registroRps[17].Trim().Replace(".", "").Replace(',', '.');
+                    ValTotTributos = registroRps[18].Trim().Replace(".", "").Replace(',', '.');
+                    ValorIss = registroRps[19].Trim().Replace(".", "").Replace(',', '.');
+                    Aliquota = registroRps[20].Trim().Replace(".", "").Replace(',', '.');
+                    DescontoIncondicionado = registroRps[21].Trim().Replace(".", "").Replace(',', '.');
+                    DescontoCondicionado = registroRps[22].Trim().Replace(".", "").Replace(',', '.');
                     IssRetido = registroRps[23].Trim();
                     ResponsavelRetencao = registroRps[24].Trim();
                     ItemListaServico = registroRps[25].Trim();
@@ -304,8 +303,8 @@ namespace Converge.Core
                     NifFornecedor = registroDeducoes[11].Trim();
                     CodigoPaisFornecedor = registroDeducoes[12].Trim();
                     DataEmissaoDeducao = DateTime.ParseExact(registroDeducoes[13].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
-                    ValorDedutivel = registroDeducoes[14].Trim().Replace(',', '.');
-                    ValorUtilizadoDeducao = registroDeducoes[15].Trim().Replace(',', '.');
+                    ValorDedutivel = registroDeducoes[14].Trim().Replace(".", "").Replace(',', '.');
+                    ValorUtilizadoDeducao = registroDeducoes[15].Trim().Replace(".", "").Replace(',', '.');
                 }
                 catch (Exception)
                 {
@@ -450,13 +449,12 @@ namespace Converge.Core
 
 
         /// <summary>
-        /// Uses the current culture, so whether "10.50" parses depends on the machine's decimal
-        /// separator.
+        /// Reads the dot as the decimal separator whatever the machine's culture.
         /// </summary>
         private bool ValidaDecimal(string campo, string nome)
         {
             decimal _campo;
-            if (!string.IsNullOrEmpty(campo) && !decimal.TryParse(campo, out _campo))
+            if (!string.IsNullOrEmpty(campo) && !decimal.TryParse(campo, NumberStyles.Number, CultureInfo.InvariantCulture, out _campo))
             {
                 throw new Exception("O campo " + nome + " precisa ser um número decimal.");
             }
