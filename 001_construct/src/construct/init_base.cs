@@ -13,8 +13,8 @@ namespace construct
         /// </summary>
         [PhpHidden]
         public init_base() : this(ContextExtensions.CurrentContext) { }
-        protected readonly Pchp.Core.Context context;
-        internal Pchp.Core.PhpArray table;
+        protected readonly Context context;
+        internal PhpArray table;
         SqlGateway sql;
         statement statement;
         noob_base_sharp.dates dates;
@@ -84,16 +84,16 @@ namespace construct
         /// </summary>
         public virtual PhpValue random_list_values(PhpValue v)
         {
-            var too_short = Operators.GetItemValue(v, "list_count", false).GetValue().DeepCopy();
+            var remaining = Operators.GetItemValue(v, "list_count", false).GetValue().DeepCopy();
             var goal = Operators.GetItemValue(v, "select_count", false).GetValue().DeepCopy();
             var list = PhpArray.NewEmpty();
 
-            while (Comparison.Compare(Variables.count((PhpValue)list), goal) < 0 && Comparison.Compare(too_short, 0L) > 0)
+            while (Comparison.Compare(Variables.count((PhpValue)list), goal) < 0 && Comparison.Compare(remaining, 0L) > 0)
             {
                 PhpValue randomizer = this.sql.get_numrand();
-                long num = (long)Operators.GetItemValue(call_method(randomizer, "get_values", 0L, (PhpValue)PhpNumber.Sub(too_short, 1L), 1L), 0L, false);
+                long num = (long)Operators.GetItemValue(call_method(randomizer, "get_values", 0L, (PhpValue)PhpNumber.Sub(remaining, 1L), 1L), 0L, false);
 
-                too_short = (PhpValue)PhpNumber.Sub(too_short, 1L);
+                remaining = (PhpValue)PhpNumber.Sub(remaining, 1L);
 
                 list.Add((PhpValue)num);
             }
@@ -121,7 +121,7 @@ namespace construct
         public virtual PhpValue toggle_movie(PhpValue v = default)
         {
             this.statement.generate(v, "movies");
-            var result = (sql.execute(statement.GetOutput()));
+            var result = sql.execute(statement.GetOutput());
             return result.DeepCopy();
         }
 
@@ -130,7 +130,7 @@ namespace construct
         /// </summary>
         public virtual PhpValue queue(PhpValue v = default)
         {
-            var query = (string)"SELECT movies.* FROM movies, queue WHERE movies.id = queue.movie_id ORDER BY queue.id ASC";
+            var query = "SELECT movies.* FROM movies, queue WHERE movies.id = queue.movie_id ORDER BY queue.id ASC";
             return sql.get_rows(query, 1L);
         }
 
@@ -140,7 +140,7 @@ namespace construct
         public virtual PhpValue preferences(PhpValue v = default)
         {
             this.statement.generate(v, "preferences");
-            var prefs = (this.sql.execute(this.statement.GetOutput()));
+            var prefs = this.sql.execute(this.statement.GetOutput());
             return prefs.DeepCopy();
         }
 
@@ -160,7 +160,7 @@ namespace construct
             };
             // Logs movies
             this.statement.generate(v, "watch_log");
-            var rows = (sql.execute(statement.GetOutput()));
+            var rows = sql.execute(statement.GetOutput());
 
             return rows.DeepCopy();
 
@@ -179,8 +179,7 @@ namespace construct
 
             if (matches != null && matches.Count > 0)
             {
-                PhpValue year = Operators.GetItemValue((PhpValue)matches, 0L, false);
-                year = year.GetValue().DeepCopy();
+                PhpValue year = Operators.GetItemValue((PhpValue)matches, 0L, false).GetValue().DeepCopy();
 
                 PhpValue w = (PhpValue)new PhpArray(2)
                 {
@@ -189,7 +188,7 @@ namespace construct
                 };
 
                 this.statement.generate(w, "movies");
-                id = sql.execute(this.statement.GetOutput());
+                sql.execute(this.statement.GetOutput());
             }
 
             return PhpValue.Null;
@@ -199,7 +198,7 @@ namespace construct
         /// </summary>
         public virtual PhpValue reset_years(PhpValue v = default)
         {
-            var query = (string)"SELECT * FROM movies WHERE year IS NULL";
+            var query = "SELECT * FROM movies WHERE year IS NULL";
             PhpValue rows = this.sql.get_rows(query, 1L);
 
             using (var enumerator = Operators.GetForeachEnumerator(rows, false, typeof(init_base).TypeHandle))
@@ -221,7 +220,7 @@ namespace construct
             this.sql.execute("DELETE FROM settings WHERE property = '" + Operators.GetItemValue(v, "property", false).ToString(context).Replace("'", "''") + "'");
             this.statement.generate(v, "settings");
 
-            var result = (this.sql.execute(this.statement.GetOutput()));
+            var result = this.sql.execute(this.statement.GetOutput());
             return result.DeepCopy();
         }
         /// <summary>
@@ -289,7 +288,7 @@ namespace construct
             }
 
             this.statement.generate(v, "movies");
-            id = (this.sql.execute(this.statement.GetOutput()));
+            id = this.sql.execute(this.statement.GetOutput());
 
             find_year_movie(id, movie_path);
 
@@ -300,7 +299,7 @@ namespace construct
         {
             this.statement.generate(v, "movies");
 
-            var rows = (sql.execute(statement.GetOutput()));
+            var rows = sql.execute(statement.GetOutput());
 
             return rows.DeepCopy();
         }
@@ -328,10 +327,10 @@ namespace construct
 
                     Operators.GetArrayAccess(ref received_message)?.RemoveKey("message_counter");
 
-                    var tmp = call_method(PhpValue.FromClass(this), action.ToString(context), received_message);
+                    var answer = call_method(PhpValue.FromClass(this), action.ToString(context), received_message);
                     PhpValue final = (PhpValue)new PhpArray(2)
                     {
-                        { "message", tmp.DeepCopy() },
+                        { "message", answer.DeepCopy() },
                         { "message_counter", message_counter.DeepCopy() }
                     };
 
@@ -349,7 +348,7 @@ namespace construct
         {
             this.remove_movie_from_folder(v); // remove the old before adding the new.
             this.statement.generate(v, "movie_folder");
-            var result = (this.sql.execute(this.statement.GetOutput()));
+            var result = this.sql.execute(this.statement.GetOutput());
 
             return result.DeepCopy();
         }
@@ -383,7 +382,7 @@ namespace construct
             var query = "DELETE FROM queue WHERE movie_id = " + Operators.GetItemValue(v, "movie_id", false).ToLong();
             sql.execute(query);
             statement.generate(v, "queue");
-            var rows = (sql.execute(statement.GetOutput()));
+            var rows = sql.execute(statement.GetOutput());
             return rows.DeepCopy();
         }
 
@@ -419,8 +418,7 @@ namespace construct
         public virtual PhpValue clear_queue(PhpValue v = default)
         {
 
-            var sql_statement = (string)"DELETE FROM queue";
-            sql.execute(sql_statement);
+            sql.execute("DELETE FROM queue");
             return PhpValue.Null;
         }
         /// <summary>
@@ -441,7 +439,7 @@ namespace construct
         public virtual PhpValue favorite_movie(PhpValue v = default)
         {
             this.statement.generate(v, "movies");
-            var result = (this.sql.execute(this.statement.GetOutput()));
+            var result = this.sql.execute(this.statement.GetOutput());
             return result.DeepCopy();
         }
 
@@ -462,13 +460,13 @@ namespace construct
         {
 
                 this.statement.generate(v, "folders");
-                var foo = (this.sql.execute(this.statement.GetOutput()));
-                return foo.DeepCopy();
+                var result = this.sql.execute(this.statement.GetOutput());
+                return result.DeepCopy();
         }
 
         public virtual PhpValue get_favorites(PhpValue v = default)
         {
-            var query = (string)"SELECT * FROM movies WHERE favorite = 1  ORDER BY movies.filepath ASC";
+            var query = "SELECT * FROM movies WHERE favorite = 1  ORDER BY movies.filepath ASC";
             var rows = sql.get_rows(query, 1L);
             return rows;
         }
@@ -484,8 +482,8 @@ namespace construct
 
         public virtual PhpValue get_folders(PhpValue v = default)
         {
-            var query = (string)"SELECT * FROM folders";
-            var rows = (this.sql.get_rows(query, 1L));
+            var query = "SELECT * FROM folders";
+            var rows = this.sql.get_rows(query, 1L);
             return rows.DeepCopy();
         }
 
@@ -496,23 +494,23 @@ namespace construct
                         + "WHERE " + "movie_folder.movie_id = " + "movies.id "
                         + "AND movie_folder.folder_id = " + folder_id.ToLong() + ' '
                         + "ORDER BY movies.filepath ASC";
-                var foos = (sql.get_rows(query, 1L));
-                return foos;
+                var rows = sql.get_rows(query, 1L);
+                return rows;
         }
 
         public virtual PhpValue get_movies(PhpValue v = default)
         {
-                var query = (string)"SELECT * FROM movies WHERE "
+                var query = "SELECT * FROM movies WHERE "
                          + "deleted = 0 "
                          + "ORDER BY filepath ASC";
-                var rows = (sql.get_rows(query, 1L));
+                var rows = sql.get_rows(query, 1L);
                 return rows;
         }
 
         public virtual PhpValue get_trash(PhpValue v = default)
         {
-                        var query = (string)"SELECT * FROM movies WHERE deleted = 1 ORDER BY filepath ASC";
-                        var rows = (sql.get_rows(query, 1L));
+                        var query = "SELECT * FROM movies WHERE deleted = 1 ORDER BY filepath ASC";
+                        var rows = sql.get_rows(query, 1L);
                         return rows;
         }
 
@@ -521,8 +519,8 @@ namespace construct
         /// </summary>
         public virtual PhpValue get_preferences(PhpValue v = default)
         {
-            var query = (string)"SELECT tv_shows_location, movies_location FROM preferences";
-            var row = (this.sql.get_row(query, 1L));
+            var query = "SELECT tv_shows_location, movies_location FROM preferences";
+            var row = this.sql.get_row(query, 1L);
             return row;
         }
 
@@ -535,7 +533,7 @@ namespace construct
                   + "AND created > '" + d + "'  "
                   + "ORDER BY movies.filepath ASC";
 
-            var rows = (this.sql.get_rows(query, 1L));
+            var rows = this.sql.get_rows(query, 1L);
             return rows;
         }
 
@@ -550,7 +548,7 @@ namespace construct
                   + "AND movies.id = watch_log.movie_id "
                   + "AND watch_log.created < '" + date + "'  "
                   + "ORDER BY movies.filepath ASC";
-                var rows = (this.sql.get_rows(query, 1L));
+                var rows = this.sql.get_rows(query, 1L);
                 return rows;
         }
 
@@ -565,7 +563,7 @@ namespace construct
                   + "AND watch_log.created > '" + date + "'  "
                   + "ORDER BY movies.filepath ASC";
 
-            var rows = (this.sql.get_rows(query, 1L));
+            var rows = this.sql.get_rows(query, 1L);
             return rows;
         }
 

@@ -133,11 +133,10 @@ namespace construct
                     // maybe a database prefix in the table
 
                     var parts = Strings.explode(".", table.AsString(runtimeContext), int.MaxValue);
-                    PhpValue datura = parts != null ? (PhpValue)parts : PhpValue.False;
 
                     // For "db.movies" the part after the first dot, "movies", is used; with more
                     // dots the rest is ignored.
-                    table = Operators.GetItemValue(datura, (PhpValue)1L, false).GetValue().DeepCopy();
+                    table = Operators.GetItemValue(parts != null ? (PhpValue)parts : PhpValue.False, (PhpValue)1L, false).GetValue().DeepCopy();
                 }
 
 
