@@ -13,7 +13,7 @@ namespace converge{
     public partial class MainPage : base_page
     {
         private Func<string, bool> generate_playlist;
-        private string result;
+        private string picked_folder;
         private string app_container_path;
         private directory_interface directory;
         private Func<bool> settings_callback;
@@ -113,18 +113,17 @@ namespace converge{
             source_location_value.Text = local_data.movies_location;
             tapped(yes_button, async (s, e) => {
                 warning_message.IsVisible = false;
-                // result is the folder picked in settings; the index is rebuilt only if that
-                // folder still exists.
-                if (Directory.Exists(result))
+                // The index is rebuilt only if the picked folder still exists.
+                if (Directory.Exists(picked_folder))
                 {
-                    local_data.set_preferences(result);
+                    local_data.set_preferences(picked_folder);
                     // Reloads so movies_location reflects the new folder before indexing.
                     local_data.get_preferences();
                     await this.index_files(local_data.movies_location);
                     await black_overlay.FadeTo(0, 650, this.ease_out_x_2);
                     black_overlay.IsVisible = false;
                     web.EvaluateJavaScriptAsync("app.menu_sidebar.trigger_library_click()");
-                    result = null;
+                    picked_folder = null;
                 }
             }, 1);
 
@@ -138,16 +137,16 @@ namespace converge{
                 warning_message.IsVisible = false;
                 // Dropping the pick means a later save makes no change until a new folder is
                 // chosen.
-                result = null;
+                picked_folder = null;
                 source_location_value.Text = local_data.movies_location;
             }, 1);
             tapped(save_and_exit, async (s, e) => {
                 // need to check that the values have changed
-                if(result != null && result.Length > 0)
+                if(picked_folder != null && picked_folder.Length > 0)
                 {
                     // A different folder needs confirmation through yes_button; picking the
                     // current folder again just reindexes it.
-                    if (result != local_data.movies_location)
+                    if (picked_folder != local_data.movies_location)
                     {
                         warning_message.IsVisible = true;
                     } else
@@ -166,7 +165,7 @@ namespace converge{
                 // unchanged.
                 if (file != null && file.Length > 0)
                 {
-                    result = file;
+                    picked_folder = file;
                     source_location_value.Text = file;
                 }
             }, 1);
@@ -179,9 +178,8 @@ namespace converge{
                 var movies = local_data.get_movies();
 
                 // load all files from folder
-                var files = new List<string>();
                 // Scans every subfolder, so one library run covers the whole tree below root.
-                files = get_files(root, @"\.m4v|\.mp4|\.mkv|\.avi|\.wmv|\.mov|\.flv|\.3gp|\.mpg|\.ts|\.rm", System.IO.SearchOption.AllDirectories).ToList();
+                var files = get_files(root, @"\.m4v|\.mp4|\.mkv|\.avi|\.wmv|\.mov|\.flv|\.3gp|\.mpg|\.ts|\.rm", System.IO.SearchOption.AllDirectories).ToList();
                 var files_new = new List<string>();
                 foreach (var file in files)
                 {
@@ -216,23 +214,23 @@ namespace converge{
                     var found_index = found.IndexOf(file);
                     if(found_index == -1)
                     {
-                        var d = new Dictionary<string, object>();
-                        d.Add("filepath", file);
+                        var new_movie = new Dictionary<string, object>();
+                        new_movie.Add("filepath", file);
                         // The filename is the last separator-split segment; a path with no
                         // separator is used whole.
                         if (file.IndexOf(System.IO.Path.DirectorySeparatorChar) != -1)
                         {
-                            var filepath_multi = new List<string>(file.Split(System.IO.Path.DirectorySeparatorChar));
-                            var filename = filepath_multi[filepath_multi.Count-1];
-                            d.Add("filename", filename);
+                            var filepath_parts = new List<string>(file.Split(System.IO.Path.DirectorySeparatorChar));
+                            var filename = filepath_parts[filepath_parts.Count-1];
+                            new_movie.Add("filename", filename);
                         } else
                         {
-                            d.Add("filename", file);
+                            new_movie.Add("filename", file);
                         }
-                        local_data.insert(d, "movies");
+                        local_data.insert(new_movie, "movies");
                     }
                 }
-            } catch (Exception e)
+            } catch (Exception)
             {
                 error_message("Movies Folder location incorrect");
             }

@@ -25,15 +25,15 @@ public class local_data_instance : local_data {
       }
       movies_location = prefs[0]["tv_shows_location"];
       playlist_location = prefs[0]["movies_location"];
-      return (prefs[0]);
+      return prefs[0];
    }
 
-   public void set_preferences(String result) {
+   public void set_preferences(String folder) {
       /* there can only be one */
       execute("DELETE FROM preferences", null);
       insert(new Dictionary<String, object>{
-         { "tv_shows_location", result },
-         { "movies_location", result }
+         { "tv_shows_location", folder },
+         { "movies_location", folder }
       }, "preferences");
    }
 
@@ -56,21 +56,20 @@ public class local_data_instance : local_data {
       String playlist = "";
       List<movie> queue = this.queue();
 
-      List<String> bs = new List<String> {"[", "]"};
-      List<String> cs = new List<String> {"%5B", "%5D"};
-      String loc = movies_location;
+      List<String> brackets = new List<String> {"[", "]"};
+      List<String> escaped_brackets = new List<String> {"%5B", "%5D"};
       // Each queued movie is logged to watch_log as it is written, before the playlist is
       // returned.
-      foreach (movie a in queue) {
-         play_movie(a.id);
+      foreach (movie queued in queue) {
+         play_movie(queued.id);
          playlist += "#EXTINF:1448,0\n";
          int i = 0;
          // The folder and filepath are joined as they are, so any separator has to be stored in
          // one of them.
-         String file = loc + get_movie(a.id).filepath;
+         String file = movies_location + get_movie(queued.id).filepath;
          // Replaces "[" with "%5B" and "]" with "%5D", pairing the two lists by index.
-         foreach (String b in bs) {
-            file = file.Replace(b, cs[i]);
+         foreach (String bracket in brackets) {
+            file = file.Replace(bracket, escaped_brackets[i]);
             i++;
          }
          playlist += file + "\n";

@@ -112,7 +112,7 @@ namespace Converge.Core
                     // Dates arrive as dd/MM/yyyy and are stored as yyyy-MM-dd, for example
                     // "05/03/2024" becomes "2024-03-05"; an empty field fails ParseExact and
                     // aborts the record.
-                    DataEmissao = DateTime.ParseExact(registroRps[4].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd"); ;
+                    DataEmissao = DateTime.ParseExact(registroRps[4].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
                     Status = registroRps[5].Trim();
                     NumeroRpsSubstituido = registroRps[6].Trim();
                     SerieRpsSubstituido = registroRps[7].Trim();
@@ -438,9 +438,8 @@ namespace Converge.Core
         private bool ValidaInteiro(string campo, string nome)
         {
             // Null input throws a NullReferenceException here rather than the validation message.
-            string _campo = campo.TrimStart('0');
-            long _campo2;
-            if (!string.IsNullOrEmpty(_campo) && !long.TryParse(_campo, out _campo2))
+            string semZeros = campo.TrimStart('0');
+            if (!string.IsNullOrEmpty(semZeros) && !long.TryParse(semZeros, out _))
             {
                 throw new Exception("O campo " + nome + " precisa ser um número inteiro.");
             }
@@ -453,8 +452,7 @@ namespace Converge.Core
         /// </summary>
         private bool ValidaDecimal(string campo, string nome)
         {
-            decimal _campo;
-            if (!string.IsNullOrEmpty(campo) && !decimal.TryParse(campo, NumberStyles.Number, CultureInfo.InvariantCulture, out _campo))
+            if (!string.IsNullOrEmpty(campo) && !decimal.TryParse(campo, NumberStyles.Number, CultureInfo.InvariantCulture, out _))
             {
                 throw new Exception("O campo " + nome + " precisa ser um número decimal.");
             }
@@ -465,8 +463,7 @@ namespace Converge.Core
         /// </summary>
         private bool ValidaData(string campo, string nome)
         {
-            DateTime _campo;
-            if (!string.IsNullOrEmpty(campo) && !DateTime.TryParse(campo, out _campo))
+            if (!string.IsNullOrEmpty(campo) && !DateTime.TryParse(campo, out _))
             {
                 throw new Exception("O campo " + nome + " precisa ser um data.");
             }

@@ -22,12 +22,12 @@ namespace Converge.Core
             nsmgr.AddNamespace("ns", "http://nfse.abrasf.org.br");
 
             // Obter os nós dentro do nome criado.
-            XmlNode novoNode = xml.SelectSingleNode("//ns:EnviarLoteRpsResposta", nsmgr);
-            NumeroLote = Convert.ToInt32(novoNode.SelectSingleNode("ns:NumeroLote", nsmgr).InnerText);
+            XmlNode resposta = xml.SelectSingleNode("//ns:EnviarLoteRpsResposta", nsmgr);
+            NumeroLote = Convert.ToInt32(resposta.SelectSingleNode("ns:NumeroLote", nsmgr).InnerText);
             // The receipt timestamp must match yyyy-MM-ddTHH:mm:ss exactly, with no fraction or
             // offset; for example "2024-03-05T14:20:00" becomes "05/03/2024".
-            DataEnvio = DateTime.ParseExact(novoNode.SelectSingleNode("ns:DataRecebimento", nsmgr).InnerText, "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy");
-            Protocolo = novoNode.SelectSingleNode("ns:Protocolo", nsmgr).InnerText;
+            DataEnvio = DateTime.ParseExact(resposta.SelectSingleNode("ns:DataRecebimento", nsmgr).InnerText, "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy");
+            Protocolo = resposta.SelectSingleNode("ns:Protocolo", nsmgr).InnerText;
         }
 
     }
