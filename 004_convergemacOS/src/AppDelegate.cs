@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using CoreGraphics;
@@ -40,14 +39,13 @@ namespace converge.macOS
             LoadApplication(new App());
             base.DidFinishLaunching(notification);
 
-            NSView pView = window.ContentView;
+            NSView content_view = window.ContentView;
             // Assumes the Forms view is the first subview of the content view after base launch;
             // an empty Subviews list throws here.
-            FormsNSView view = (FormsNSView)pView.Subviews[0];
+            FormsNSView view = (FormsNSView)content_view.Subviews[0];
             // Detached first so it can be reparented under the blur view instead of sitting beside
             // it.
             view.RemoveFromSuperview();
-            var removeProps = new List<String> { "ClassHandle", "Appearance", "Handle" };
 
             var fx_view = new NSVisualEffectView();
             fx_view.Material = NSVisualEffectMaterial.Dark;
@@ -67,8 +65,8 @@ namespace converge.macOS
 
             // The content view stays unlayered while the effect view gets a layer, so the blur
             // draws behind the window.
-            pView.WantsLayer = false;
-            pView.AddSubview(fx_view);
+            content_view.WantsLayer = false;
+            content_view.AddSubview(fx_view);
 
             // Origin stays at zero; Center below moves the window, so only the size matters here.
             CGRect frame = new CGRect();

@@ -72,15 +72,14 @@ namespace converge.macOS
 
         public void bookmark_folder(NSUrl url)
         {
-            var e = new System.Collections.Generic.List<string>().ToArray();
-            var error = new NSError();
+            NSError error;
             var baseURL = new NSUrl("file:///");
             // The bookmark is security-scoped so the folder can be reopened after relaunch; the
             // base URL is the filesystem root.
-            var data = url.CreateBookmarkData(NSUrlBookmarkCreationOptions.WithSecurityScope,e,baseURL,out error);
+            var data = url.CreateBookmarkData(NSUrlBookmarkCreationOptions.WithSecurityScope,new string[0],baseURL,out error);
             if (data == null)
                 throw new NSErrorException(error);
-            bool success = url.StartAccessingSecurityScopedResource();
+            url.StartAccessingSecurityScopedResource();
 
             // Only the folder bookmarked last stays open.
             this.url?.StopAccessingSecurityScopedResource();
@@ -93,23 +92,23 @@ namespace converge.macOS
         /// </summary>
         public void store(string path)
         {
-           bool success = NSKeyedArchiver.ArchiveRootObjectToFile(url, path + "_url");
-            bool success1 =  NSKeyedArchiver.ArchiveRootObjectToFile(data, path + "_data");
+            NSKeyedArchiver.ArchiveRootObjectToFile(url, path + "_url");
+            NSKeyedArchiver.ArchiveRootObjectToFile(data, path + "_data");
         }
 
         public void load(string path)
         {
              // Reads back the two files written by store with the same path prefix.
-             var resolvedUrl =  NSKeyedUnarchiver.UnarchiveFile(path + "_url") as NSUrl;
-            var d = NSKeyedUnarchiver.UnarchiveFile(path + "_data") as NSData;
-            var e = new NSError();
-            var o = new bool();
+             var storedUrl =  NSKeyedUnarchiver.UnarchiveFile(path + "_url") as NSUrl;
+            var bookmark = NSKeyedUnarchiver.UnarchiveFile(path + "_data") as NSData;
+            NSError error;
+            bool stale;
             // Resolved against the same base URL that bookmark_folder made it with.
-            var resolvedUrl2 = new NSUrl(d, NSUrlBookmarkResolutionOptions.WithSecurityScope, new NSUrl("file:///"), out o, out e);
-            resolvedUrl2.StartAccessingSecurityScopedResource();
+            var resolvedUrl = new NSUrl(bookmark, NSUrlBookmarkResolutionOptions.WithSecurityScope, new NSUrl("file:///"), out stale, out error);
+            resolvedUrl.StartAccessingSecurityScopedResource();
             this.url?.StopAccessingSecurityScopedResource();
-            this.url = resolvedUrl2;
-            this.data = d;
+            this.url = resolvedUrl;
+            this.data = bookmark;
             
 
         }
@@ -125,13 +124,13 @@ namespace converge.macOS
             // folders.
             if (!fm.FileExists(path.AbsoluteString, ref isdirectory))
             {
-                var error = new NSError();
-                bool created = fm.CreateDirectory(path, true, null, out error);
+                NSError error;
+                fm.CreateDirectory(path, true, null, out error);
             }
             var u = new NSString(path.AbsoluteString);
 
           // Returns a plain filesystem path with percent escapes decoded and the scheme removed.
-          return (Foundation.NSUrlUtilities_NSString.CreateStringByRemovingPercentEncoding(u)).ToString().Replace("file://", "");
+          return Foundation.NSUrlUtilities_NSString.CreateStringByRemovingPercentEncoding(u).ToString().Replace("file://", "");
         }
  
     }
