@@ -57,14 +57,14 @@ namespace construct
 
         public virtual PhpValue randomise_queue(PhpValue v = default)
         {
-            var q = this.queue();
+            var queued = this.queue();
             var list = PhpArray.NewEmpty();
             // while the queue is not empty pull a random row out into order.
-            while (Variables.count(q) > 0)
+            while (Variables.count(queued) > 0)
             {
                 PhpValue randomizer = this.sql.get_numrand();
-                var row = (long)Operators.GetItemValue(call_method(randomizer, "get_values", 0L, (PhpValue)PhpNumber.Sub(Variables.count(q), 1L), 1L), 0L, false);
-                PhpArray removed = Pchp.Library.Standard.Arrays.array_splice(StrictConvert.ToArray(q), (int)row, 1L, PhpValue.Null);
+                var index = (long)Operators.GetItemValue(call_method(randomizer, "get_values", 0L, (PhpValue)PhpNumber.Sub(Variables.count(queued), 1L), 1L), 0L, false);
+                PhpArray removed = Pchp.Library.Standard.Arrays.array_splice(StrictConvert.ToArray(queued), (int)index, 1L, PhpValue.Null);
                 var picked = removed?[0L] ?? PhpValue.Null;
                 list.Add(picked.GetValue().DeepCopy());
             }
@@ -181,13 +181,13 @@ namespace construct
             {
                 PhpValue year = Operators.GetItemValue((PhpValue)matches, 0L, false).GetValue().DeepCopy();
 
-                PhpValue w = (PhpValue)new PhpArray(2)
+                PhpValue movie = (PhpValue)new PhpArray(2)
                 {
                     { "id", id.DeepCopy() },
                     { "year", year.DeepCopy() }
                 };
 
-                this.statement.generate(w, "movies");
+                this.statement.generate(movie, "movies");
                 sql.execute(this.statement.GetOutput());
             }
 
@@ -449,8 +449,8 @@ namespace construct
         /// <param name="v">An array with the id of the folder to be removed.</param>
         public virtual PhpValue delete_folder(PhpValue v)
         {
-            var q = "DELETE FROM folders WHERE id = " + Operators.GetItemValue(v, "id", false).ToLong();
-            this.sql.execute(q);
+            var query = "DELETE FROM folders WHERE id = " + Operators.GetItemValue(v, "id", false).ToLong();
+            this.sql.execute(query);
             return PhpValue.Null;
         }
         /// <summary>
@@ -526,11 +526,11 @@ namespace construct
 
         public virtual PhpValue get_recently_added(PhpValue v = default)
         {
-            var d = this.dates.get_month_ago();
+            var date = this.dates.get_month_ago();
             var query = "SELECT * FROM movies "
                   + "WHERE "
                   + "deleted = 0 "
-                  + "AND created > '" + d + "'  "
+                  + "AND created > '" + date + "'  "
                   + "ORDER BY movies.filepath ASC";
 
             var rows = this.sql.get_rows(query, 1L);

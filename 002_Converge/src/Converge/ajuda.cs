@@ -20,8 +20,7 @@ namespace Converge
         {
             // The help page is looked up beside the executable, so the Ajuda folder with
             // index.html has to ship in that same directory.
-            Uri URL = new Uri(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + @"\Ajuda\index.html");  
-            AjudaWebBrowser.Url = URL;   
+            AjudaWebBrowser.Url = new Uri(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + @"\Ajuda\index.html");
         }
 
         protected override void Dispose(bool disposing)
